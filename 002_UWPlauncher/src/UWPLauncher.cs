@@ -208,7 +208,7 @@ namespace UWPlauncher
                     }
                 }
             }
-            if (uriStr.CompareTo("dtspostprocessing.dtsxultra://")==0)
+            else if (uriStr.CompareTo("dtspostprocessing.dtsxultra://")==0)
             {
                 Console.WriteLine(uriStr);
                 // The DTS:X Ultra link is checked against its own package, separate from the one

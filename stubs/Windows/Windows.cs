@@ -31,7 +31,6 @@ namespace Windows.Foundation
     public sealed class AsyncOperationWithProgress<TResult, TProgress>
     {
         private readonly TResult results;
-        private AsyncOperationWithProgressCompletedHandler<TResult, TProgress> completed;
 
         internal AsyncOperationWithProgress(AsyncStatus status, TResult results, Exception errorCode)
         {
@@ -46,12 +45,7 @@ namespace Windows.Foundation
 
         public AsyncOperationWithProgressCompletedHandler<TResult, TProgress> Completed
         {
-            get { return completed; }
-            set
-            {
-                completed = value;
-                value(this, Status);
-            }
+            set { value(this, Status); }
         }
 
         public TResult GetResults()

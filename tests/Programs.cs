@@ -10,9 +10,9 @@ internal static class Programs
     private static readonly string Root = Path.GetFullPath(Path.Combine(Output, "..", "..", "..", ".."));
 
     internal static readonly string Uninstaller =
-        Path.Combine(Root, "001_RMUWPUninstaller", "bin", Configuration, "net10.0", "RMUWPUninstaller.dll");
+        Path.Combine(Root, "RMUWPUninstaller", "bin", Configuration, "net10.0", "RMUWPUninstaller.dll");
     internal static readonly string Launcher =
-        Path.Combine(Root, "002_UWPlauncher", "bin", Configuration, "net48", "UWPlauncher.exe");
+        Path.Combine(Root, "UWPlauncher", "bin", Configuration, "net48", "UWPlauncher.exe");
 
     /// <summary>A new store holding each (path, schemes) file, such as ("installed/A_x", "a").</summary>
     internal static string NewStore(params (string Path, string Schemes)[] packages)

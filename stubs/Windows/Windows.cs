@@ -1,5 +1,5 @@
 // Stand-in for the Windows Runtime (Windows.Foundation, Windows.Management.Deployment, Windows.System),
-// which is part of Windows itself. Only the members that 002_UWPlauncher calls. It works on the package
+// which is part of Windows itself. Only the members that UWPlauncher calls. It works on the package
 // store folder named by the environment variable PACKAGE_STORE: installed/<PackageFamilyName> and
 // staged/<PackageFamilyName> are text files listing, one a line, the URI schemes that the package handles;
 // launched.log gets a line "<link> <family>" for each launch.

@@ -1,5 +1,5 @@
 # Stand-in for Windows' Appx and provisioning commands (the package store is part of Windows, which this
-# machine lacks). Only the four commands that 001_RMUWPUninstaller calls, with the parameters it passes.
+# machine lacks). Only the four commands that RMUWPUninstaller calls, with the parameters it passes.
 # The store is the folder named by $env:PACKAGE_STORE: installed/<PackageFamilyName> holds a file for each of
 # the user's packages, provisioned/<PackageFamilyName> one for each provisioned package.
 

@@ -145,7 +145,7 @@ namespace UWPlauncher
 
                     // An unrecognised switch leaves param null, so new Uri in LaunchAppAsync
                     // throws; the catch below prints it and nothing is launched.
-                    p.NonStaticMethod(param).Wait();
+                    p.LaunchAsync(param).Wait();
                 }
             }
             catch (Exception e)
@@ -153,14 +153,13 @@ namespace UWPlauncher
                 Console.WriteLine(e.ToString());
             }
         }
-        public async Task NonStaticMethod(string param)
+        public async Task LaunchAsync(string param)
         {
-            MyNewClass myNewClass = new MyNewClass();
-            await myNewClass.LaunchAppAsync(param);
+            await new AppLauncher().LaunchAppAsync(param);
         }
     }
 
-    class MyNewClass
+    class AppLauncher
     {
         /// <summary>
         /// Returns the first process with this name, or null when there is none. The name is given

@@ -60,17 +60,17 @@ namespace UWPlauncher
 
                         // Register an AsyncOperationWithProgressCompletedHandler
                         // to be called when registration is complete:
-                        System.Threading.ManualResetEvent opCompletedEvent3 =
+                        System.Threading.ManualResetEvent opCompletedEvent =
                            new System.Threading.ManualResetEvent(false);
 
                         // Completed is assigned after the operation has already started; a Windows
                         // Runtime operation that has finished by then still calls the handler on
                         // assignment, so the wait below cannot miss it.
                         deploymentOperation.Completed =
-                           (depProgress, status) => { opCompletedEvent3.Set(); };
+                           (depProgress, status) => { opCompletedEvent.Set(); };
                         // Blocks this thread until registration ends in any state, so the launch
                         // further down runs after it.
-                        opCompletedEvent3.WaitOne();
+                        opCompletedEvent.WaitOne();
 
                         if (deploymentOperation.Status == Windows.Foundation.AsyncStatus.Error)
                         {
@@ -104,12 +104,12 @@ namespace UWPlauncher
 
                         // Register an AsyncOperationWithProgressCompletedHandler
                         // to be called when registration is complete:
-                        System.Threading.ManualResetEvent opCompletedEvent3 =
+                        System.Threading.ManualResetEvent opCompletedEvent =
                            new System.Threading.ManualResetEvent(false);
 
                         deploymentOperation.Completed =
-                           (depProgress, status) => { opCompletedEvent3.Set(); };
-                        opCompletedEvent3.WaitOne();
+                           (depProgress, status) => { opCompletedEvent.Set(); };
+                        opCompletedEvent.WaitOne();
 
                         if (deploymentOperation.Status == Windows.Foundation.AsyncStatus.Error)
                         {
@@ -304,8 +304,8 @@ namespace UWPlauncher
             {
             
                 Console.WriteLine(uriStr);
-                var status = await Windows.System.Launcher.LaunchUriAsync(u, options);               
-                if (!status)
+                var success = await Windows.System.Launcher.LaunchUriAsync(u, options);               
+                if (!success)
                 {
                     Console.WriteLine("Launch failed");
                 }
